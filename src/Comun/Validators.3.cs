@@ -1,0 +1,6 @@
+namespace ExcelAddIn.Comun
+{
+    public static partial class Validators
+    {
+    }
+}

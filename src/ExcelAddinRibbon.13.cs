@@ -1,0 +1,45 @@
+using ExcelAddIn.Comun;
+using ExcelAddIn.Models;
+using Microsoft.Office.Interop.Excel;
+using Microsoft.Office.Tools.Ribbon;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Timers;
+using System.Windows.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+using Win = System.Windows.Forms;
+
+namespace ExcelAddIn
+{
+    public partial class ExcelAddinRibbon : RibbonBase
+    {
+        private void CompraExtranjeraCell(Excel.Range Target, Dictionary<string, string> metadata, string cellAddress)
+        {
+            // The row comes from the trailing number of the address, minus one, so "$D$15" selects
+            // row 14 for columns B through G.
+            Excel.Range validationCells = sheet.Range[Comun.Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "G", "B")];
+            Array cells = (Array)validationCells.Cells.Value;
+
+            //Harcoded ranges
+            metadata.Add("G8", string.IsNullOrEmpty(Comun.Tools.GetValue("G8", sheet)) ? "0" : Comun.Tools.GetValue("G8", sheet));
+            // Metadata.Add throws if "G8" or "G9" is already present, so the dictionary must
+            // arrive without these keys.
+            metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
+
+            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") &&
+                !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && 
+                !cellAddress.Contains("$A$1") && !IsLastRowOtraCompraNacional)
+            {
+                // Validation uses column index 6, both for the optional check and for the
+                // validator.
+                this.IsValid = Validators.ValidateCompraExtranjera(cells, validationCells, sheet, Comun.Tools.IsOptional(cells, 6, sheet), 6);
+            }
+
+            // The flag is reset on every call, even when validation is skipped.
+            IsLastRowCompraExtranjera = false;
+        }
+    }
+}
