@@ -37,13 +37,13 @@ namespace ExcelAddIn
 
             var range = currentRow.Cells.Value as Array;
             
-            metadata.Add("G8", string.IsNullOrEmpty(Tools.GetValue(typeof(Tools), "G8", sheet)) ? "0" : Tools.GetValue(typeof(Tools), "G8", sheet));
-            metadata.Add("G9", string.IsNullOrEmpty(Tools.GetValue(typeof(Tools), "G9", sheet)) ? "0" : Tools.GetValue(typeof(Tools), "G9", sheet));
+            metadata.Add("G8", string.IsNullOrEmpty(Tools.GetValue("G8", sheet)) ? "0" : Tools.GetValue("G8", sheet));
+            metadata.Add("G9", string.IsNullOrEmpty(Tools.GetValue("G9", sheet)) ? "0" : Tools.GetValue("G9", sheet));
 
             if ((!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && 
                 !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && 
                 !cellAddress.Contains("$A$1")) && !IsLastRowTransaccion)
-                IsValid = Validators.ValidateTransaccion(typeof(Validators), range, currentRow, sheet, transacciones, false);
+                IsValid = Validators.ValidateTransaccion(range, currentRow, sheet, transacciones, false);
 
             // The flag suppresses validation for one change only.
             IsLastRowTransaccion = false;

@@ -1,5 +1,4 @@
 using ExcelAddIn.Comun;
-using ExcelAddIn.Models;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
 using System;

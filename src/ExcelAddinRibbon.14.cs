@@ -5,13 +5,8 @@ using Excel = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
 using Microsoft.Office.Tools.Ribbon;
 using ExcelAddIn.Comun;
-using ExcelAddIn.Formatters;
-using ExcelAddin.Cheques;
-using static ExcelAddIn.Comun.Constantes;
 using System.Windows.Forms;
-using Xls = ExcelFormat.NetCore;
 using static ExcelAddIn.Comun.Tools;
-using ExcelAddIn.Comun.DTOs;
 
 namespace ExcelAddIn
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using ExcelAddIn.Comun;
 using Excel = Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
-using ExcelAddIn.Ribbon;
 using System.IO.Compression;
 using Microsoft.Office.Interop.Excel;
 

@@ -8,7 +8,6 @@ namespace ExcelAddIn
     using ExcelAddin.AuxiliarCtas;
     using System.Xml.Linq;
     using System.Xml;
-    using Comun = global::ExcelAddIn.Comun;
     using System.Xml.XPath;
     using System.Xml.Schema;
 

@@ -1,28 +1,10 @@
-using ExcelAddIn.Model;
-using ExcelAddInCatalogoCuentas.Contpaqi;
-using ExcelAddInCatalogoCuentas.Contpaqi.Documentos.Catalogo;
-using ExcelAddInCatalogoCuentas.Validator;
-using ExcelAddInCatalogoCuentas;
-using ExcelAddInPoliza.Contpaqi.Documentos.Poliza;
 using Office = Microsoft.Office.Core;
 using Microsoft.Office.Tools.Excel;
 using Microsoft.Office.Tools.Ribbon;
 using System;
 using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
-using ExcelAddInBalanza.Contpaqi.Documentos.Balanza;
-using ExcelAddInAuxiliarCuentas.Contpaqi.Documentos.AuxiliarCuentas;
-using ExcelAddInAuxiliarFolios.Contpaqi.Documentos.AuxiliarFolios;
 using ExcelAddIn.Comun;
-using ExcelAddIn.Model.Document;
-using ExcelAddInComprobanteFiscal.Documentos.CompraNacional;
-using ExcelAddInComprobanteFiscal.Documentos.OtraCompraNacional;
-using ExcelAddInComprobanteFiscal.Documentos.CompraExtranjera;
-using ExcelAddInComprobanteFiscal.Documentos.Cheque;
-using ExcelAddInComprobanteFiscal.Documentos.Transferencia;
-using ExcelAddInComprobanteFiscal.Documentos.OtroMetodoPago;
-using ExcelAddIn.Model.Combo;
-using ExcelAddIn.Util;
 
 namespace ExcelAddIn
 {

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Office.Tools.Ribbon;
 using Excel = Microsoft.Office.Interop.Excel;
-using Word = Microsoft.Office.Interop.Word;
 using MSForms = System.Windows.Forms;
-using ExcelAddIn.ApiRest;
 using Newtonsoft.Json;
-using ComEventsHelpers;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using ExcelAddIn.Comun;
-using ExcelAddIn.sistemas;
-using SAT_CE_FASE_II.sistemas;
 
 namespace ExcelAddIn
 {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using ExcelAddIn.Comun;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
 
@@ -6,6 +8,83 @@ namespace ExcelAddIn
 {
     public partial class ExcelAddinRibbon : RibbonBase
     {
+        #region Propiedades
+        private bool IsContabilidad;
+        private bool IsValid;
+        private dynamic sheet;
+        private string xltPath;
+        private Documents ActiveDocument;
+        // Nothing sets these yet: while one is true, its sheet's next edit is not checked.
+        private bool IsLastRow, IsLastRowBalanza, IsLastRowPoliza, IsLastRowTransaccion, IsLastRowCompraNacional,
+            IsLastRowOtraCompraNacional, IsLastRowCompraExtranjera, IsLastRowCheque, IsLastRowTransferencia,
+            IsLastRowOtroMetodoPago, IsLastRowAuxiliarCuentas, IsLastRowDetalleAuxiliarCuentas, IsLastRowAuxiliarFolios,
+            IsLastRowComprobanteNacional, IsLastRowOtroComprobanteNacional, IsLastRowComprobanteExtranjero;
+        // The sheets whose Change event NotifyChanges has joined already.
+        private readonly List<Worksheet> notifiedSheets = new List<Worksheet>();
+
+        /// <summary>The number of data rows of the active sheet, held in A1; one when A1 is empty.</summary>
+        private int RowsNumberDetalleAuxiliarCuentas => sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
+        #endregion
+
+        #region Métodos
+        private void ProtectSheet() => sheet.Protect();
+
+        private void UnprotectSheet() => sheet.Unprotect();
+
+        /// <summary>
+        /// Joins the active sheet's Change event, once per sheet, so that each edit is checked.
+        /// </summary>
+        private void NotifyChanges()
+        {
+            Worksheet worksheet = sheet;
+            if (notifiedSheets.Contains(worksheet)) return;
+            notifiedSheets.Add(worksheet);
+            worksheet.Change += Sheet_Change;
+        }
+
+        /// <summary>
+        /// Checks an edit with the *Cell method of ActiveDocument, handing it the header metadata
+        /// and the active cell's address.
+        /// </summary>
+        private void Sheet_Change(Range Target)
+        {
+            try
+            {
+                UnprotectSheet();
+                var metadata = new Dictionary<string, string>
+                {
+                    { "C8", Tools.GetValue("C8", sheet) },
+                    { "C9", Tools.GetValue("C9", sheet) },
+                    { "C10", Tools.GetValue("C10", sheet) }
+                };
+                var handlers = new Dictionary<Documents, Action<Range, Dictionary<string, string>, string>>
+                {
+                    { Documents.Catalogo, CatalogCell },
+                    { Documents.Poliza, PolizaCell },
+                    { Documents.Balanza, BalanzaCell },
+                    { Documents.Transaccion, TransaccionCell },
+                    { Documents.CompraNacional, CompraNacionalCell },
+                    { Documents.OtraCompraNacional, OtraCompraNacionalCell },
+                    { Documents.CompraExtranjera, CompraExtranjeraCell },
+                    { Documents.Cheque, ChequeCell },
+                    { Documents.Transferencia, TransferenciaCell },
+                    { Documents.OtroMetodoPago, OtroMetodoPagoCell },
+                    { Documents.AuxiliarCuentas, AuxiliarCuentasCell },
+                    { Documents.DetalleAuxiliarCuentas, DetalleAuxCell },
+                    { Documents.AuxiliarFolios, AuxiliarFoliosCell },
+                    { Documents.ComprobanteNacional, ComprobanteNacionalCell },
+                    { Documents.OtroComprobanteNacional, OtroComprobanteNacionalCell },
+                    { Documents.ComprobanteExtranjero, ComprobanteExtranjeroCell }
+                };
+                handlers[ActiveDocument](Target, metadata, Globals.ThisAddIn.Application.ActiveCell.Address);
+                ProtectSheet();
+            }
+            catch (Exception)
+            {
+            }
+        }
+        #endregion
+
         #region Eventos
         private void ExcelAddinRibbon_Load(object sender, RibbonUIEventArgs e)
         {

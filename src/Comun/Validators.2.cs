@@ -1,4 +1,3 @@
-using ExcelAddIn.ModeloCS;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 

@@ -14,7 +14,7 @@ namespace ExcelAddIn.Comun
         /// </summary>
         /// <param name="Metadata"> Diccionario de datos recolectados en la hoja electrónica activa</param>
         /// <returns>true> Sin errores de metadata; false> Hay inconsistencias en metadata</returns>
-        public static bool ValidateMetadata(Dictionary<string, string> Metadata, Enum.Documents document, dynamic sheet)
+        public static bool ValidateMetadata(Dictionary<string, string> Metadata, Documents document, dynamic sheet)
         {
 
             // Each check adds one entry; the result is false if any entry is false, so a cell's
@@ -166,7 +166,7 @@ namespace ExcelAddIn.Comun
 
 
             /**************************************************** Documentos ***************************************************/
-            if (document == Enum.Documents.Balanza)
+            if (document == Documents.Balanza)
             {
                 /*************************************** Envio ********************************************/
                 if (Metadata["G8"] == null || (Metadata["G8"].ToString() != "N" && Metadata["G8"].ToString() != "C"))
@@ -250,7 +250,7 @@ namespace ExcelAddIn.Comun
             // These three document types use G8 as the request type, G9 as the order number and
             // G10 as the procedure number. Balanza uses G8 and G9 as the submission type and date
             // instead.
-            if (document == Enum.Documents.Poliza || document == Enum.Documents.AuxiliarCuentas || document == Enum.Documents.AuxiliarFolios)
+            if (document == Documents.Poliza || document == Documents.AuxiliarCuentas || document == Documents.AuxiliarFolios)
             {
                 /*************************************** Tipo de Solicitud ********************************************/
                 if (Metadata["G8"] == null || Metadata["G8"] == "" || Metadata["G8"] == "0")
