@@ -98,9 +98,9 @@ namespace ExcelAddIn
                     bool added = false;
                     Excel.Range range = sheet.Range[Tools.GetRange(start, "C", "B")];
                     Array myvalues = (Array)range.Cells.Value;
-                    // Each row's validation result replaces IsValid, so the flag reflects the row
-                    // just checked.
+                    // The first row that fails stops the loop, so a later good row cannot hide it.
                     this.IsValid = Validators.ValidateAuxiliarFolios(myvalues, range, sheet, polizas, true);
+                    if (!this.IsValid) break;
                     if (this.IsValid)
                     {
                         // Folio numbers must be unique. The first repeat shows a message, marks
@@ -143,6 +143,7 @@ namespace ExcelAddIn
                         // column index (7) is what IsOptional and the validator inspect.
                         bool isOptional = Tools.IsOptional(myvalues, 7, sheet);
                         this.IsValid = Validators.ValidateComprobanteNacional(myvalues, range, sheet, isOptional, 7);
+                        if (!this.IsValid) break;
                         if (this.IsValid && !isOptional)
                         {
                             string numberPolicy = myvalues.GetValue(1, 1).ToString();
@@ -187,6 +188,7 @@ namespace ExcelAddIn
                         Array myvalues = (Array)range.Cells.Value;
                         bool isOptional = Tools.IsOptional(myvalues, 8, sheet);
                         this.IsValid = Validators.ValidateOtroComprobanteNacional(myvalues, range, sheet, isOptional, 8);
+                        if (!this.IsValid) break;
                         if (this.IsValid && !isOptional)
                         {
                             string numberPolicy = myvalues.GetValue(1, 1).ToString();
@@ -227,6 +229,7 @@ namespace ExcelAddIn
                         Array myvalues = (Array)range.Cells.Value;
                         bool isOptional = Tools.IsOptional(myvalues, 7, sheet);
                         this.IsValid = Validators.ValidateComprobanteExtranjero(myvalues, range, sheet, isOptional, 7);
+                        if (!this.IsValid) break;
                         if (this.IsValid && !isOptional)
                         {
                             string numberPolicy = myvalues.GetValue(1, 1).ToString();
