@@ -66,6 +66,12 @@ internal sealed class Host : IDisposable
             ExcelApp.ActiveWorkbook.Sheets[sheet].Range[cell[0]].Value = cell[1] == "" ? null : cell[1];
     }
 
+    /// <summary>Sets a data row of a sheet from column B on, without raising any event.</summary>
+    public void FillRow(string sheet, int row, params string[] values)
+    {
+        Fill(sheet, values.Select((v, i) => $"{(char)('B' + i)}{row}={v}").ToArray());
+    }
+
     public Excel.Range Cell(string sheet, string address) => ExcelApp.ActiveWorkbook.Sheets[sheet].Range[address];
 
     private void Answer(object sender, EventArgs e)
