@@ -50,10 +50,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonUIEventArgs : EventArgs { }
 
-    public class RibbonControlEventArgs : EventArgs
-    {
-        public RibbonControl Control { get; internal set; }
-    }
+    public class RibbonControlEventArgs : EventArgs { }
 
     public class RibbonFactory
     {
@@ -116,6 +113,6 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         public event RibbonControlEventHandler Click;
 
-        internal void RaiseClick() => Click?.Invoke(this, new RibbonControlEventArgs { Control = this });
+        internal void RaiseClick() => Click?.Invoke(this, new RibbonControlEventArgs());
     }
 }
