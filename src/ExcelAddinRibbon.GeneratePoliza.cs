@@ -19,10 +19,8 @@ namespace ExcelAddIn
         /// </summary>
         private void GeneratePoliza()
         {
-            string XNamespace = Properties.Settings.Default.Namespace;
             string XPolizas = Properties.Settings.Default.PolizasPeriodoNamespace;
             string XPolizasXSD = Properties.Settings.Default.PolizasPeriodoXSD;
-            this.IsValid = true;
             PolizaMain poliza = new PolizaMain
             {
                 Version = Properties.Settings.Default.AddInVersion,
@@ -44,15 +42,15 @@ namespace ExcelAddIn
             };
             this.IsValid = Validators.ValidateMetadata(metadata, Documents.Poliza, sheet);
 
-            XNamespace polizasNamespace = System.Xml.Linq.XNamespace.Get(XPolizas);
-            XNamespace schemaInstanceNamespace = System.Xml.Linq.XNamespace.Get(XNamespace);
+            XNamespace polizasNamespace = XNamespace.Get(XPolizas);
+            XNamespace schemaInstanceNamespace = XNamespace.Get(Properties.Settings.Default.Namespace);
             XDocument xDocument = new XDocument(
                 new XDeclaration("1.0", "utf-8", "yes"),
-                new XElement(polizasNamespace + "Polizas", new XAttribute(System.Xml.Linq.XNamespace.Xmlns + "PLZ", XPolizas)));
+                new XElement(polizasNamespace + "Polizas", new XAttribute(XNamespace.Xmlns + "PLZ", XPolizas)));
 
             if (this.IsValid)
             {
-                xDocument.Root.Add(new XAttribute(System.Xml.Linq.XNamespace.Xmlns + "xsi", schemaInstanceNamespace.NamespaceName));
+                xDocument.Root.Add(new XAttribute(XNamespace.Xmlns + "xsi", schemaInstanceNamespace.NamespaceName));
                 xDocument.Root.Add(new XAttribute(schemaInstanceNamespace + "schemaLocation", string.Format("{0} {1}", XPolizas, XPolizasXSD)));
                 xDocument.Root.Add(new XAttribute("Version", poliza.Version));
                 xDocument.Root.Add(new XAttribute("RFC", poliza.Rfc));
