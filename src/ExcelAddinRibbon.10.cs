@@ -40,9 +40,9 @@ namespace ExcelAddIn
             metadata.Add("G8", string.IsNullOrEmpty(Tools.GetValue("G8", sheet)) ? "0" : Tools.GetValue("G8", sheet));
             metadata.Add("G9", string.IsNullOrEmpty(Tools.GetValue("G9", sheet)) ? "0" : Tools.GetValue("G9", sheet));
 
-            if ((!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && 
-                !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && 
-                !cellAddress.Contains("$A$1")) && !IsLastRowTransaccion)
+            if ((cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && 
+                cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && 
+                cellAddress != "$A$1") && !IsLastRowTransaccion)
                 IsValid = Validators.ValidateTransaccion(range, currentRow, sheet, transacciones, false);
 
             // The flag suppresses validation for one change only.

@@ -21,8 +21,8 @@ namespace ExcelAddIn
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
             // Edits to the header cells, to A1, or while the last-row flag is set leave IsValid
             // unchanged.
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10")
-                && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && !cellAddress.Contains("$A$1") && !IsLastRowCompraNacional)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10"
+                && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1" && !IsLastRowCompraNacional)
             {
                 IsValid = Comun.Validators.ValidateCompraNacional(values, cells, sheet, Comun.Tools.IsOptional(values, 6, sheet), 6);
             }

@@ -27,7 +27,7 @@ namespace ExcelAddIn
 
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
 
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && !cellAddress.Contains("$A$1")
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1"
                 && !IsLastRowOtraCompraNacional)
             {
                 IsValid = Validators.ValidateOtraCompraNacional(rangesOtraCompraNacional, otraCompraNacional, sheet, Comun.Tools.IsOptional(rangesOtraCompraNacional, 7, sheet), 7);

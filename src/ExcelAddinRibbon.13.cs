@@ -28,9 +28,9 @@ namespace ExcelAddIn
             // arrive without these keys.
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
 
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") &&
-                !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && 
-                !cellAddress.Contains("$A$1") && !IsLastRowOtraCompraNacional)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" &&
+                cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && 
+                cellAddress != "$A$1" && !IsLastRowCompraExtranjera)
             {
                 // Validation uses column index 6, both for the optional check and for the
                 // validator.

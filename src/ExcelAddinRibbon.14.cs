@@ -26,11 +26,10 @@ namespace ExcelAddIn
             metadata.Add("G8", string.IsNullOrEmpty(GetValue("G8", sheet)) ? "0" : GetValue("G8", sheet));
             metadata.Add("G9", string.IsNullOrEmpty(GetValue("G9", sheet)) ? "0" : GetValue("G9", sheet));
 
-            // Contains is a substring test, so "$A$1" also matches "$A$10" through "$A$19".
-            if (!cellAddress.Contains("$C$8") &&
-                    !cellAddress.Contains("$C$9") &&
-                    !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10")
-                    && !cellAddress.Contains("$A$1") && !IsLastRowCheque)
+            if (cellAddress != "$C$8" &&
+                    cellAddress != "$C$9" &&
+                    cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10"
+                    && cellAddress != "$A$1" && !IsLastRowCheque)
             {
                 IsValid = Validators.ValidateCheque(cellValues, columna, sheet, Tools.IsOptional(cellValues, 11, sheet), 11);
            

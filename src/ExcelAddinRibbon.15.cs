@@ -28,7 +28,7 @@ namespace ExcelAddIn
             metadata.Add("G8", string.IsNullOrEmpty(Comun.Tools.GetValue("G8", sheet)) ? "0" : Comun.Tools.GetValue("G8", sheet));
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
             
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && !cellAddress.Contains("$A$1") && IsLastRowTransferencia == false)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1" && IsLastRowTransferencia == false)
                 IsValid = Comun.Validators.ValidateTransferencia(arrC8, c8, sheet, Comun.Tools.IsOptional(arrC8, 13, sheet), 13);
 
             // The last-row flag is cleared after every call, so it suppresses validation for one

@@ -21,8 +21,7 @@ namespace ExcelAddIn
             metadata.Add("G8", string.IsNullOrEmpty(Comun.Tools.GetValue("G8", sheet)) ? "0" : Comun.Tools.GetValue("G8", sheet));
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
 
-            // Contains is a substring test, so "$C$8" also matches "$C$80" and the rows after it.
-            if (!(cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10") || cellAddress.Contains("$G$8") || cellAddress.Contains("$G$9") || cellAddress.Contains("$G$10") || cellAddress.Contains("$A$1") || IsLastRowTransferencia))
+            if (!(cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9" || cellAddress == "$G$10" || cellAddress == "$A$1" || IsLastRowOtroMetodoPago))
             {
                 IsValid = Comun.Validators.ValidateOtroMetodoPago(arr, range, sheet, Comun.Tools.IsOptional(arr, 8, sheet), 8);
             }

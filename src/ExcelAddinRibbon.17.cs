@@ -44,11 +44,11 @@ namespace ExcelAddIn
             metadata.Add("G8", !string.IsNullOrEmpty(Tools.GetValue("G8", sheet)) ? Tools.GetValue("G8", sheet) : "0");
             metadata.Add("G9", !string.IsNullOrEmpty(Tools.GetValue("G9", sheet)) ? Tools.GetValue("G9", sheet) : "0");
             metadata.Add("G10", !string.IsNullOrEmpty(Tools.GetValue("G10", sheet)) ? Tools.GetValue("G10", sheet) : "0");
-            if (cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10") || cellAddress.Contains("$G$8") || cellAddress.Contains("$G$9") || cellAddress.Contains("$G$10"))
+            if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9" || cellAddress == "$G$10")
             {
                 IsValid = Validators.ValidateMetadata(metadata, Documents.AuxiliarCuentas, sheet);
             }
-            else if (!cellAddress.Contains("$A$1") && !IsLastRowAuxiliarCuentas)
+            else if (cellAddress != "$A$1" && !IsLastRowAuxiliarCuentas)
             {
                 IsValid = Validators.ValidateAuxiliarCuentas(rangeValues, multicel, sheet, arrList, false);
             }

@@ -42,10 +42,10 @@ namespace ExcelAddIn
 
             // Edits to header cells, A1, or a flagged last row skip row validation, but the header
             // values are still read.
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") &&
-                !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") &&
-                !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") &&
-                !cellAddress.Contains("$A$1") && !IsLastRowDetalleAuxiliarCuentas)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" &&
+                cellAddress != "$C$10" && cellAddress != "$G$8" &&
+                cellAddress != "$G$9" && cellAddress != "$G$10" &&
+                cellAddress != "$A$1" && !IsLastRowDetalleAuxiliarCuentas)
                 IsValid = Validators.ValidateDetalleAuxiliarCuentas(_object, lastregister, sheet, firstCol, false);
             // The last-row flag only suppresses validation for one change, then resets.
             IsLastRowDetalleAuxiliarCuentas = false;

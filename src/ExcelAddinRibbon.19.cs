@@ -42,11 +42,11 @@ namespace ExcelAddIn
             metadata.Add("G8", string.IsNullOrEmpty(Tools.GetValue("G8", sheet)) ? "0" : Tools.GetValue("G8", sheet));
             metadata.Add("G9", string.IsNullOrEmpty(Tools.GetValue("G9", sheet)) ? "0" : Tools.GetValue("G9", sheet));
             metadata.Add("G10", string.IsNullOrEmpty(Tools.GetValue("G10", sheet)) ? "0" : Tools.GetValue("G10", sheet));
-            if (cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10") || cellAddress.Contains("$G$8") || cellAddress.Contains("$G$9") || cellAddress.Contains("$G$10"))
+            if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9" || cellAddress == "$G$10")
             {
                 this.IsValid = Validators.ValidateMetadata(metadata, Documents.AuxiliarFolios, sheet);
             }
-            else if (!cellAddress.Contains("$A$1") && !IsLastRowAuxiliarFolios)
+            else if (cellAddress != "$A$1" && !IsLastRowAuxiliarFolios)
             {
                 this.IsValid = Validators.ValidateAuxiliarFolios(array2, range, sheet, cells, false);
             }

@@ -32,7 +32,7 @@ namespace ExcelAddIn
             metadata.Add("G10", (string.IsNullOrEmpty(Comun.Tools.GetValue("G10", sheet)) ? "0" : Comun.Tools.GetValue("G10", sheet)));
             // Edits to header cells, A1 or the flagged last row skip validation, and IsValid keeps
             // its previous value.
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && !cellAddress.Contains("$A$1") && !IsLastRowComprobanteNacional)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1" && !IsLastRowComprobanteNacional)
                 IsValid = Comun.Validators.ValidateComprobanteNacional(dataArray, dataRows, sheet, Comun.Tools.IsOptional(dataArray, 7, sheet), 7);
             // The flag is cleared after each change so that it skips validation for one change
             // only.

@@ -30,7 +30,7 @@ namespace ExcelAddIn
             metadata.Add("G9", (string.IsNullOrEmpty(Tools.GetValue("G9", sheet))) ? "0" : Tools.GetValue("G9", sheet));
             metadata.Add("G10", (string.IsNullOrEmpty(Tools.GetValue("G10", sheet))) ? "0" : Tools.GetValue("G10", sheet));
 
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") && !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") && !cellAddress.Contains("$A$1") && !IsLastRowOtroComprobanteNacional)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1" && !IsLastRowOtroComprobanteNacional)
             {
                 IsValid = Validators.ValidateOtroComprobanteNacional(data, r, sheet, Tools.IsOptional(data, 8, sheet), 8);
             }

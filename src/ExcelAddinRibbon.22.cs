@@ -35,11 +35,9 @@ namespace ExcelAddIn
             //Moneda de la Contraprestación
             metadata.Add("G10", !string.IsNullOrEmpty(Comun.Tools.GetValue("G10", sheet)) ? Comun.Tools.GetValue("G10", sheet) : "0");
 
-            // Contains matches substrings, so "$C$8" also matches "$C$80"; edits in those rows
-            // skip validation too.
-            if (!cellAddress.Contains("$C$8") && !cellAddress.Contains("$C$9") && !cellAddress.Contains("$C$10") &&
-                !cellAddress.Contains("$G$8") && !cellAddress.Contains("$G$9") && !cellAddress.Contains("$G$10") &&
-                !cellAddress.Contains("$A$1") && !this.IsLastRowComprobanteExtranjero)
+            if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" &&
+                cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" &&
+                cellAddress != "$A$1" && !this.IsLastRowComprobanteExtranjero)
             {
                 this.IsValid = Comun.Validators.ValidateComprobanteExtranjero(valuesCE, range, sheet, Comun.Tools.IsOptional(valuesCE, 7, sheet), 7);
             }

@@ -44,9 +44,9 @@ namespace ExcelAddIn
                 headerRow++;
             }
 
-            if (cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10"))
+            if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10")
                 IsValid = Validators.ValidateMetadata(metadata, Documents.Catalogo, sheet);
-            else if (!cellAddress.Contains("$A$1") && this.IsLastRow == false)
+            else if (cellAddress != "$A$1" && this.IsLastRow == false)
                 IsValid = Validators.ValidateCatalog(dataHeaders, selectedRow, sheet, dataValidationList, false);
 
             // IsLastRow is reset on every call, so it suppresses catalog validation for at most

@@ -37,11 +37,11 @@ namespace ExcelAddIn
                 listDataCaptured.Add(arrScope.GetValue(1, 1) == null ? string.Empty : arrScope.GetValue(1, 1).ToString());
                 rowScope += 1;
             }
-            if (cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10") || cellAddress.Contains("$G$8") || cellAddress.Contains("$G$9"))
+            if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9")
             {
                 IsValid = Validators.ValidateMetadata(metadata, Documents.Balanza, sheet);
             }
-            else if (!cellAddress.Contains("$A$1") && !IsLastRowBalanza){
+            else if (cellAddress != "$A$1" && !IsLastRowBalanza){
                 IsValid = Validators.ValidateBalanza(arrCellScope, cellScope, sheet, listDataCaptured, false);
             }
             // The flag is cleared on every call, so a set IsLastRowBalanza suppresses row

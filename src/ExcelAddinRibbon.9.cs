@@ -38,9 +38,9 @@ namespace ExcelAddIn
             metadata.Add("G8", String.IsNullOrEmpty(Comun.Tools.GetValue("G8", sheet)) ? "" : Comun.Tools.GetValue("G8", sheet));
             metadata.Add("G9", String.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "" : Comun.Tools.GetValue("G9", sheet));
             metadata.Add("G10", String.IsNullOrEmpty(Comun.Tools.GetValue("G10", sheet)) ? "" : Comun.Tools.GetValue("G10", sheet));
-            if (cellAddress.Contains("$C$8") || cellAddress.Contains("$C$9") || cellAddress.Contains("$C$10") || cellAddress.Contains("$G$8") || cellAddress.Contains("$G$9") || cellAddress.Contains("$G$10"))
+            if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9" || cellAddress == "$G$10")
                 IsValid = Validators.ValidateMetadata(metadata, Documents.Poliza, sheet);
-            else if (!cellAddress.Contains("$A$1") && !IsLastRowPoliza) // Poliza cell update
+            else if (cellAddress != "$A$1" && !IsLastRowPoliza) // Poliza cell update
                 IsValid = Validators.ValidatePoliza(cellData, cellToValidate, sheet, conceptos, false);
             // The flag is cleared even when no validation ran, so it holds for one call only.
             IsLastRowPoliza = false;

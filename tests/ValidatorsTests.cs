@@ -34,6 +34,20 @@ public class ValidatorsTests
         }
     }
 
+    // The address handed on is the cell below the edit: C80 or G90 names no header cell.
+    [Fact]
+    public void RowsBelowTheHeader_WithAnAddressThatBeginsLikeAHeaderCell_AreChecked()
+    {
+        using (var host = new Host())
+        {
+            host.OpenTemplate();
+            host.Enter("Catálogo", "C79=" + new string('x', 101));
+            AssertCell(host, "Catálogo", "C79", "Se requiere un texto de 1 a 100 caracteres.");
+            host.Enter("Cheque", "G89=15/01/2025");
+            AssertCell(host, "Cheque", "G89", "La Fecha es inválida (aaaa-mm-dd).");
+        }
+    }
+
     [Fact]
     public void RepeatedKeys_AreRefused()
     {
