@@ -120,10 +120,10 @@ namespace ExcelAddIn
                     // Each account number in column B must appear among the catalogue numbers,
                     // which are taken from the second cell of each B:G row. The first unknown
                     // account stops the whole loop.
-                    if (numCtaList.Where(x => x == myvalues.GetValue(1, 1).ToString()).Count() == 0)
+                    if (numCtaList.Where(x => x == Convert.ToString(myvalues.GetValue(1, 1))).Count() == 0)
                     {
                         this.IsValid = false;
-                        MessageBox.Show(string.Format("El 'Número de Cuenta: {0} no existe en el Catálogo de Cuentas, favor de verificar.", myvalues.GetValue(1, 1).ToString()));
+                        MessageBox.Show(string.Format("El 'Número de Cuenta: {0} no existe en el Catálogo de Cuentas, favor de verificar.", Convert.ToString(myvalues.GetValue(1, 1))));
                         break;
                     }
 

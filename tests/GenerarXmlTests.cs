@@ -72,6 +72,11 @@ public class GenerarXmlTests
             Assert.False(File.Exists(host.PathOf("balanza.xml")));
 
             host.Messages.Clear();
+            host.Fill("Balanza", "B14=");
+            Generate(host, "Balanza", "balanza.xml");
+            Assert.Equal(new[] { "El 'Número de Cuenta:  no existe en el Catálogo de Cuentas, favor de verificar.", ConErrores }, host.Messages);
+
+            host.Messages.Clear();
             host.Fill("Balanza", "B14=1000");
             Generate(host, "Balanza", "balanza.xml");
 
@@ -158,6 +163,14 @@ public class GenerarXmlTests
             Assert.Equal(new[] { ConErrores }, host.Messages);
             Assert.False(File.Exists(host.PathOf("folios.xml")));
             Assert.Equal("El formato de RFC no es válido", host.Cell("Comprobante Nacional", "E14").Comment);
+
+            host.Messages.Clear();
+            host.Fill("AuxiliarFolios", "A1=2", "C14=10/01/2025");
+            host.FillRow("AuxiliarFolios", 15, "P2", "2025-01-11");
+            host.Fill("Comprobante Nacional", "A1=1", "B14=P2", "E14=AAA010101AAA");
+            Generate(host, "AuxiliarFolios", "folios.xml");
+            Assert.Equal(new[] { ConErrores }, host.Messages);
+            Assert.False(File.Exists(host.PathOf("folios.xml")));
         }
     }
 
