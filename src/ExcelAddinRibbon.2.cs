@@ -20,7 +20,8 @@ namespace ExcelAddIn
 				var Keywords = Wb.BuiltinDocumentProperties("Keywords").Value.Split(';');
 				// Both keywords are required: the first must equal "CE" exactly, the second "MS"
 				// after trimming. A workbook with fewer than two keywords or no Keywords property
-				// throws here.
+				// throws here. Any other workbook is saved as .xlsx.
+				Globals.ThisAddIn.Application.DefaultSaveFormat = XlFileFormat.xlOpenXMLWorkbook;
 				if (Keywords[0].ToString() == "CE" && Keywords[1].ToString().Trim() == "MS")
 				{
 					Globals.ThisAddIn.Application.DefaultSaveFormat = XlFileFormat.xlOpenXMLTemplateMacroEnabled;
@@ -53,12 +54,13 @@ namespace ExcelAddIn
 				xltPath = saveDialog.FileName;
 				Comun.Tools.SaveStreamToFile(saveDialog.FileName, Properties.Resources.ExcelTemplate);
 			}
+			else
+				return;
 
 			// Open the template as Excel file on a new window
 			try
 			{
-				// When the dialog is cancelled, xltPath keeps any earlier value, so the previously
-				// saved template is opened again; failures are ignored.
+				// Failures are ignored.
 				Globals.ThisAddIn.Application.Workbooks.Open(string.Format("{0}", xltPath));
 			}
 			catch (Exception)

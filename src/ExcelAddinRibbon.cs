@@ -101,9 +101,9 @@ namespace ExcelAddIn
         {
             try
             {
-                // Keywords is read as a ';'-separated list; a workbook with no Keywords, or with
-                // only one entry, throws here and the catch below resets the save format, so only
-                // a "CE;MS" style tag enables tracking.
+                // Keywords is read as a ';'-separated list; only a "CE;MS" style tag keeps the
+                // template format and enables tracking. Any other tag, or none, saves as .xlsx.
+                Globals.ThisAddIn.Application.DefaultSaveFormat = XlFileFormat.xlOpenXMLWorkbook;
                 var keywords = Wb.BuiltinDocumentProperties("Keywords").Value.Split(';');
 
                 if (keywords[0].ToString() == "CE")

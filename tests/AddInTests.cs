@@ -32,9 +32,12 @@ public class AddInTests
     {
         using (var host = new Host())
         {
-            File.Copy("ExcelTemplate.xltm", host.PathOf("sin etiqueta.xlsx"));
-            using (var document = SpreadsheetDocument.Open(host.PathOf("sin etiqueta.xlsx"), true))
-                document.PackageProperties.Keywords = null;
+            foreach (var (name, keywords) in new[] { ("sin etiqueta.xlsx", null), ("otra etiqueta.xlsx", "Otro") })
+            {
+                File.Copy("ExcelTemplate.xltm", host.PathOf(name));
+                using (var document = SpreadsheetDocument.Open(host.PathOf(name), true))
+                    document.PackageProperties.Keywords = keywords;
+            }
 
             var tagged = host.OpenTemplate();
             Assert.Equal(Excel.XlFileFormat.xlOpenXMLTemplateMacroEnabled, host.ExcelApp.DefaultSaveFormat);
@@ -47,13 +50,20 @@ public class AddInTests
             Assert.Equal(Excel.XlFileFormat.xlOpenXMLWorkbook, host.ExcelApp.DefaultSaveFormat);
 
             tagged.Save();
+            var otherTag = host.ExcelApp.Workbooks.Open(host.PathOf("otra etiqueta.xlsx"));
+            Assert.Equal(Excel.XlFileFormat.xlOpenXMLWorkbook, host.ExcelApp.DefaultSaveFormat);
+            tagged.Save();
+            otherTag.Save();
+            Assert.Equal(Excel.XlFileFormat.xlOpenXMLWorkbook, host.ExcelApp.DefaultSaveFormat);
+
+            tagged.Save();
             tagged.Close();
             Assert.Equal(Excel.XlFileFormat.xlOpenXMLWorkbook, host.ExcelApp.DefaultSaveFormat);
         }
     }
 
     [Fact]
-    public void EditOfTheRfc_PaintsItRedWithItsCommentThenLightBlue()
+    public void HeaderEdits_PaintABadRfcOrAPlaceholderMonthRed()
     {
         using (var host = new Host())
         {
@@ -66,6 +76,10 @@ public class AddInTests
             host.Enter("Catálogo", "C8=XAXX010101000");
             Assert.Equal(LightBlue, host.Cell("Catálogo", "C8").Interior.Color);
             Assert.Null(host.Cell("Catálogo", "C8").Comment);
+
+            host.Enter("Catálogo", "C10=2020", "C9=00");
+            Assert.Equal(Red, host.Cell("Catálogo", "C9").Interior.Color);
+            Assert.Equal("Favor de seleccionar un mes.", host.Cell("Catálogo", "C9").Comment);
         }
     }
 

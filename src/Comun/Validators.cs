@@ -78,7 +78,7 @@ namespace ExcelAddIn.Comun
                 }
             }
             /**************************** Mes nulo con anio lleno ***************************************/
-            else if ((Metadata["C9"] == null || Metadata["C9"] == "" || Metadata["C9"] == "0") && (Metadata["C10"] != null || Metadata["C10"] != ""))
+            else if ((Metadata["C9"] == null || Metadata["C9"] == "" || Metadata["C9"] == "0" || Metadata["C9"] == "00") && (Metadata["C10"] != null || Metadata["C10"] != ""))
             {
                 sheet.Range["C9"].Interior.Color = System.Drawing.Color.FromArgb(255, 0, 0);
                 sheet.Range["C9"].ClearComments();
