@@ -32,8 +32,7 @@ namespace ExcelAddIn
             int test = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
             for (int i = 1; i <= test; i++)
             {
-                Microsoft.Office.Interop.Excel.Range range;
-                range = this.sheet.Range[Tools.GetRange(compare, "E", "B")];
+                Range range = this.sheet.Range[Tools.GetRange(compare, "E", "B")];
                 Array vArray = (Array)range.Cells.Value;
 
                 arrList.Add(vArray.GetValue(1, 1) == null ? string.Empty : vArray.GetValue(1, 1).ToString());

@@ -49,7 +49,6 @@ namespace ExcelAddIn
             this.IsValid = Validators.ValidateMetadata(metadata, Documents.Balanza, sheet);
 
             XNamespace ctabb = XNamespace.Get(namespaceBCE);
-            XNamespace emp = namespaceBCE;
             XNamespace catalogue = XNamespace.Get(namespace_);
             string schemaLocation = string.Format("{0} {1}", namespaceBCE, namespaceBCEXsd);
 
@@ -158,21 +157,12 @@ namespace ExcelAddIn
 
             if (this.IsValid)
             {
-                var excelFilePath = string.Empty;
-
-                var stream = new MemoryStream();
-
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.OmitXmlDeclaration = true;
-                settings.Indent = true;
-
                 var dialog = new SaveFileDialog();
                 dialog.Filter = "Archivos Xml | *.xml";
                 dialog.DefaultExt = "xml";
                 // Worked example of the default name: RFC "AAA010101AAA", year "2015", month "01"
                 // and TipoEnvio "N" give "AAA010101AAA201501BN".
-                dialog.FileName = string.Format("{0}{1}{2}{3}", main.Rfc, main.Ano, main.Mes, string.Format("B{0}", main.TipoEnvio));
-                excelFilePath = string.Empty;
+                dialog.FileName = string.Format("{0}{1}{2}B{3}", main.Rfc, main.Ano, main.Mes, main.TipoEnvio);
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     doc.Save(dialog.FileName);

@@ -43,9 +43,8 @@ namespace ExcelAddIn
             IsValid = Validators.ValidateMetadata(metadata, Documents.Catalogo, sheet);
 
             var ns = XNamespace.Get(Namespace);
-            var xsins = (XNamespace) Namespace;
             var xsi = XNamespace.Get(CatalogoNamespace);
-            var xsiLocation = (XNamespace) $"{Namespace} {NamespaceVs}";
+            var xsiLocation = $"{Namespace} {NamespaceVs}";
 
             var archivo = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
                 new XElement(ns + "Catalogo",
@@ -118,23 +117,12 @@ namespace ExcelAddIn
 
             if (IsValid)
             {
-                var xmlString = string.Empty;
-                var buffer = new MemoryStream();
-
-                var xws = new XmlWriterSettings
-                {
-                    OmitXmlDeclaration = true,
-                    Indent = true
-                };
-
                 var dialog = new SaveFileDialog
                 {
                     Filter = @"Archivos Xml | *.xml",
                     DefaultExt = "xml",
                     FileName = $"{data.Rfc}{data.Ano}{data.Mes}CT"
                 };
-
-                var path = string.Empty;
 
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {

@@ -61,7 +61,7 @@ namespace ExcelAddIn
 			try
 			{
 				// Failures are ignored.
-				Globals.ThisAddIn.Application.Workbooks.Open(string.Format("{0}", xltPath));
+				Globals.ThisAddIn.Application.Workbooks.Open(xltPath);
 			}
 			catch (Exception)
 			{
