@@ -25,18 +25,18 @@ namespace ExcelAddIn
 
             var rangeValues = (Array)multicel.Cells.Value;
 
-            List<string> arrList = new List<string>();
-            var compare = 14;
+            List<string> cuentas = new List<string>();
+            var row = 14;
 
             // Cell A1 gives how many rows to read, starting at row 14; an empty A1 reads one row.
-            int test = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
-            for (int i = 1; i <= test; i++)
+            int rowCount = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
+            for (int i = 1; i <= rowCount; i++)
             {
-                Range range = this.sheet.Range[Tools.GetRange(compare, "E", "B")];
-                Array vArray = (Array)range.Cells.Value;
+                Range range = this.sheet.Range[Tools.GetRange(row, "E", "B")];
+                Array values = (Array)range.Cells.Value;
 
-                arrList.Add(vArray.GetValue(1, 1) == null ? string.Empty : vArray.GetValue(1, 1).ToString());
-                compare++;
+                cuentas.Add(values.GetValue(1, 1) == null ? string.Empty : values.GetValue(1, 1).ToString());
+                row++;
             }
 
             // Blank header amounts become "0" before validation.
@@ -49,7 +49,7 @@ namespace ExcelAddIn
             }
             else if (cellAddress != "$A$1" && !IsLastRowAuxiliarCuentas)
             {
-                IsValid = Validators.ValidateAuxiliarCuentas(rangeValues, multicel, sheet, arrList, false);
+                IsValid = Validators.ValidateAuxiliarCuentas(rangeValues, multicel, sheet, cuentas, false);
             }
             // Cleared on every call, so the flag only suppresses the row validation for one
             // change.

@@ -20,23 +20,23 @@ namespace ExcelAddIn
         /// </summary>
         private void AuxiliarFoliosCell(Excel.Range Target, Dictionary<string, string> metadata, string cellAddress)
         {
-            List<string> cells = new List<string>();
+            List<string> polizas = new List<string>();
             int startRow = 14;
 
             // A1 holds the number of entry rows; when it is empty the loop still reads one row.
-            int lastRow = sheet.Range["A1"].Value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].Value.ToString());
-            for (int i = 1; i <= lastRow; i++)
+            int rowCount = sheet.Range["A1"].Value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].Value.ToString());
+            for (int i = 1; i <= rowCount; i++)
             {
-                var cell = (Excel.Range)sheet.Range[Tools.GetRange(startRow, "C", "B")];
-                var array = (Array)cell.Cells.Value;
-                cells.Add(array.GetValue(1, 1) == null ? string.Empty : array.GetValue(1, 1).ToString());
+                var rowRange = (Excel.Range)sheet.Range[Tools.GetRange(startRow, "C", "B")];
+                var values = (Array)rowRange.Cells.Value;
+                polizas.Add(values.GetValue(1, 1) == null ? string.Empty : values.GetValue(1, 1).ToString());
                 startRow += 1;
             }
 
             // The row comes from the digits after the last '$', minus one, so "$C$15" reads row
             // 14.
             Excel.Range range = sheet.Range[Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "C", "B")];
-            Array array2 = (Array)range.Cells.Value;
+            Array rowValues = (Array)range.Cells.Value;
             // Empty header values are stored as "0"; Add throws if metadata already holds these
             // keys.
             metadata.Add("G8", string.IsNullOrEmpty(Tools.GetValue("G8", sheet)) ? "0" : Tools.GetValue("G8", sheet));
@@ -48,7 +48,7 @@ namespace ExcelAddIn
             }
             else if (cellAddress != "$A$1" && !IsLastRowAuxiliarFolios)
             {
-                this.IsValid = Validators.ValidateAuxiliarFolios(array2, range, sheet, cells, false);
+                this.IsValid = Validators.ValidateAuxiliarFolios(rowValues, range, sheet, polizas, false);
             }
 
             // Cleared after every call, so the flag skips entry validation for one edit only.

@@ -16,10 +16,10 @@ namespace ExcelAddIn
         {
             // Takes the row number after the last '$' of the address (e.g. "$D$15" gives 15),
             // minus one, and passes it to GetRange with "L" and "B".
-            Excel.Range columna = sheet.Range[GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "L", "B")];
+            Excel.Range fila = sheet.Range[GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "L", "B")];
 
 
-            Array cellValues = columna.Cells.Value;
+            Array cellValues = fila.Cells.Value;
 
             // Empty header values are stored as "0" so the dictionary always holds an entry; Add
             // throws if metadata already has "G8" or "G9".
@@ -31,7 +31,7 @@ namespace ExcelAddIn
                     cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10"
                     && cellAddress != "$A$1" && !IsLastRowCheque)
             {
-                IsValid = Validators.ValidateCheque(cellValues, columna, sheet, Tools.IsOptional(cellValues, 11, sheet), 11);
+                IsValid = Validators.ValidateCheque(cellValues, fila, sheet, Tools.IsOptional(cellValues, 11, sheet), 11);
            
             }
 

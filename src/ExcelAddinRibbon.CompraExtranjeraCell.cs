@@ -20,7 +20,7 @@ namespace ExcelAddIn
             // The row comes from the trailing number of the address, minus one, so "$D$15" selects
             // row 14 for columns B through G.
             Excel.Range validationCells = sheet.Range[Comun.Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "G", "B")];
-            Array cells = (Array)validationCells.Cells.Value;
+            Array values = (Array)validationCells.Cells.Value;
 
             //Harcoded ranges
             metadata.Add("G8", string.IsNullOrEmpty(Comun.Tools.GetValue("G8", sheet)) ? "0" : Comun.Tools.GetValue("G8", sheet));
@@ -34,7 +34,7 @@ namespace ExcelAddIn
             {
                 // Validation uses column index 6, both for the optional check and for the
                 // validator.
-                this.IsValid = Validators.ValidateCompraExtranjera(cells, validationCells, sheet, Comun.Tools.IsOptional(cells, 6, sheet), 6);
+                this.IsValid = Validators.ValidateCompraExtranjera(values, validationCells, sheet, Comun.Tools.IsOptional(values, 6, sheet), 6);
             }
 
             // The flag is reset on every call, even when validation is skipped.

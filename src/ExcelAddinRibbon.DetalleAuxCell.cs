@@ -13,14 +13,14 @@ namespace ExcelAddIn
     {
         private void DetalleAuxCell(Range Target, Dictionary<string, string> metadata, string cellAddress)
         {
-            var firstCol = new List<string>();
+            var polizas = new List<string>();
             int irow = 14; // Primera fila donde esta el primer registro
 
             // Column values come from rows 14 onward, one per detail row.
             for (int i = 1; i <= RowsNumberDetalleAuxiliarCuentas; i++) {
-                Range CA = sheet.Range[Tools.GetRange(irow, "G", "B")];
-                Array irowdynamic = (Array)CA.Cells.Value;
-                firstCol.Add(irowdynamic.GetValue(1, 3) == null ? string.Empty : irowdynamic.GetValue(1, 3).ToString());
+                Range range = sheet.Range[Tools.GetRange(irow, "G", "B")];
+                Array rowValues = (Array)range.Cells.Value;
+                polizas.Add(rowValues.GetValue(1, 3) == null ? string.Empty : rowValues.GetValue(1, 3).ToString());
                 irow++;
             }
 
@@ -28,7 +28,7 @@ namespace ExcelAddIn
             // an edit to "$D$20" reads row 19; this assumes a single-cell address.
             Range lastregister = sheet.Range[Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1,
                 "G", "B")];
-            Array _object = (Array)lastregister.Cells.Value;
+            Array values = (Array)lastregister.Cells.Value;
 
             // An empty header cell is stored as "0"; a repeated key makes Add throw.
             metadata.Add("G8",
@@ -46,7 +46,7 @@ namespace ExcelAddIn
                 cellAddress != "$C$10" && cellAddress != "$G$8" &&
                 cellAddress != "$G$9" && cellAddress != "$G$10" &&
                 cellAddress != "$A$1" && !IsLastRowDetalleAuxiliarCuentas)
-                IsValid = Validators.ValidateDetalleAuxiliarCuentas(_object, lastregister, sheet, firstCol, false);
+                IsValid = Validators.ValidateDetalleAuxiliarCuentas(values, lastregister, sheet, polizas, false);
             // The last-row flag only suppresses validation for one change, then resets.
             IsLastRowDetalleAuxiliarCuentas = false;
         }

@@ -63,7 +63,7 @@ namespace ExcelAddIn
             manager.AddNamespace("auxiliar", auxiliarCtasNamespace);
 
             //Generamos variable de tipo int que nos mostrara el número de cuentas capturadas en la hoja actual..
-            int totalCatalogo = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
+            int totalCuentas = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
             var totalDetalle = 0;
 
             if (this.IsValid)
@@ -120,7 +120,7 @@ namespace ExcelAddIn
 
                     // The rows of the AuxiliarCuentas sheet are read one per account. The first
                     // failure stops the loop with IsValid false.
-                    for (var i = 1; i <= totalCatalogo; i++)
+                    for (var i = 1; i <= totalCuentas; i++)
                     {
                         var canAdd = false;
                         // Agregamos atributos al nodo Cuenta.
@@ -137,7 +137,7 @@ namespace ExcelAddIn
                         var lastRow = 14;
 
                         // A1 is read again on each pass. It is the same cell as the one that set
-                        // totalCatalogo, because the sheet has not changed since then.
+                        // totalCuentas, because the sheet has not changed since then.
                         int totalRowsSheet = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
 
                         for (var j = 1; j <= totalRowsSheet; j++)
@@ -213,7 +213,7 @@ namespace ExcelAddIn
                     // This collects the third column of every detail row, which is the same value
                     // written as NumUnIdenPol below. The validator compares each row against this
                     // list.
-                    var ListNumCtasDA = new List<string>();
+                    var ListPolizasDA = new List<string>();
 
                     //Generamos variable de tipo int que nos mostrara el número de detalles capturados en la hoja..
                     totalDetalle = sheet.Range["A1"].value == null ? 1 : Convert.ToInt32(sheet.Range["A1"].value.ToString());
@@ -226,9 +226,9 @@ namespace ExcelAddIn
                         Excel.Range rangoCuentas = sheet.Range[Comun.Tools.GetRange(iRowDetails, "G", "B")];
 
                         //Asignación de datos para el arreglo de objetos. Obtenemos los valores capturados en el excel, seleccionando la celda a través del objeto range.                
-                        var numCtaDA = (Array)rangoCuentas.Cells.Value;
+                        var polizaDA = (Array)rangoCuentas.Cells.Value;
 
-                        ListNumCtasDA.Add(numCtaDA.GetValue(1, 3) == null ? string.Empty : numCtaDA.GetValue(1, 3).ToString());
+                        ListPolizasDA.Add(polizaDA.GetValue(1, 3) == null ? string.Empty : polizaDA.GetValue(1, 3).ToString());
 
                         iRowDetails = iRowDetails + 1;
                     }
@@ -249,7 +249,7 @@ namespace ExcelAddIn
                         UnprotectSheet();
 
                         //Variable de tipo boolean para validar que el sheet que estamos mostrando..
-                        this.IsValid = Comun.Validators.ValidateDetalleAuxiliarCuentas(myvalues, rango, sheet, ListNumCtasDA, true);
+                        this.IsValid = Comun.Validators.ValidateDetalleAuxiliarCuentas(myvalues, rango, sheet, ListPolizasDA, true);
 
                         if (this.IsValid)
                         {
@@ -295,10 +295,10 @@ namespace ExcelAddIn
             ProtectSheet();
 
             // Each Cuenta and each DetalleAux is one descendant element, so the count must equal
-            // catalogue rows plus detail rows. For example, 3 accounts and 5 details must give 8
+            // account rows plus detail rows. For example, 3 accounts and 5 details must give 8
             // elements. A row that produced no element, or a loop that stopped early, makes the
             // counts differ, and the file is not offered for saving.
-            if (this.IsValid && doc.Root.Descendants().Count() == totalCatalogo + totalDetalle)
+            if (this.IsValid && doc.Root.Descendants().Count() == totalCuentas + totalDetalle)
             {
                 var sfd = new System.Windows.Forms.SaveFileDialog();
                 sfd.Filter = "Archivos Xml | *.xml";

@@ -18,7 +18,7 @@ namespace ExcelAddIn
         /// </summary>
         private void GenerateAuxiliarFolios()
         {
-            string XNamespace = Properties.Settings.Default.Namespace;
+            string XSchemaInstance = Properties.Settings.Default.Namespace;
             string XAuxiliarFolios = Properties.Settings.Default.AuxiliarFoliosNamespace;
             string XAuxiliarFoliosXSD = Properties.Settings.Default.AuxiliarFoliosXSD;
             this.IsValid = true;
@@ -43,25 +43,25 @@ namespace ExcelAddIn
             };
             this.IsValid = Validators.ValidateMetadata(metadata, Documents.Poliza, sheet);
 
-            XNamespace auxiliarNamespace = System.Xml.Linq.XNamespace.Get(XAuxiliarFolios);
-            XNamespace schemaInstanceNamespace = System.Xml.Linq.XNamespace.Get(XNamespace);
+            XNamespace auxiliarNamespace = XNamespace.Get(XAuxiliarFolios);
+            XNamespace schemaInstanceNamespace = XNamespace.Get(XSchemaInstance);
             // schemaLocation takes a pair made of the namespace URI and the XSD location,
             // separated by one space.
-            XNamespace xsi = string.Format("{0} {1}", XAuxiliarFolios, XAuxiliarFoliosXSD);
+            XNamespace schemaLocation = string.Format("{0} {1}", XAuxiliarFolios, XAuxiliarFoliosXSD);
 
             XDocument xDocument =
             new XDocument(
                 new XDeclaration("1.0", "utf-8", "yes"),
                     new XElement(auxiliarNamespace + "RepAuxFol",
-                        new XAttribute(System.Xml.Linq.XNamespace.Xmlns + "auxiliar", XAuxiliarFolios)
+                        new XAttribute(XNamespace.Xmlns + "auxiliar", XAuxiliarFolios)
                     )
             );
             // If the metadata is invalid, the root gets no header attributes and no details. Only
             // the error message is shown at the end.
             if (this.IsValid)
             {
-                xDocument.Root.Add(new XAttribute(System.Xml.Linq.XNamespace.Xmlns + "xsi", schemaInstanceNamespace.NamespaceName));
-                xDocument.Root.Add(new XAttribute(schemaInstanceNamespace + "schemaLocation", xsi));
+                xDocument.Root.Add(new XAttribute(XNamespace.Xmlns + "xsi", schemaInstanceNamespace.NamespaceName));
+                xDocument.Root.Add(new XAttribute(schemaInstanceNamespace + "schemaLocation", schemaLocation));
                 xDocument.Root.Add(new XAttribute("Version", auxiliarFolios.Version));
                 xDocument.Root.Add(new XAttribute("RFC", auxiliarFolios.Rfc));
                 xDocument.Root.Add(new XAttribute("Mes", auxiliarFolios.Mes));

@@ -23,7 +23,7 @@ namespace ExcelAddIn
         /// </summary>
         private void GenerateBalanza()
         {
-            var namespace_ = Settings.Default.Namespace;
+            var namespaceXsi = Settings.Default.Namespace;
             var namespaceBCE = Settings.Default.BalanzaComprobacionNamespace;
             var namespaceBCEXsd = Settings.Default.BalanzaComprobacionXSD;
 
@@ -49,7 +49,7 @@ namespace ExcelAddIn
             this.IsValid = Validators.ValidateMetadata(metadata, Documents.Balanza, sheet);
 
             XNamespace ctabb = XNamespace.Get(namespaceBCE);
-            XNamespace catalogue = XNamespace.Get(namespace_);
+            XNamespace xsi = XNamespace.Get(namespaceXsi);
             string schemaLocation = string.Format("{0} {1}", namespaceBCE, namespaceBCEXsd);
 
             #region Nuevo XDocument
@@ -65,8 +65,8 @@ namespace ExcelAddIn
 
             if (this.IsValid)
             {
-                doc.Root.Add(new XAttribute(XNamespace.Xmlns + "xsi", catalogue.NamespaceName));
-                doc.Root.Add(new XAttribute(catalogue + "schemaLocation", schemaLocation));
+                doc.Root.Add(new XAttribute(XNamespace.Xmlns + "xsi", xsi.NamespaceName));
+                doc.Root.Add(new XAttribute(xsi + "schemaLocation", schemaLocation));
                 doc.Root.Add(new XAttribute("Version", main.Version));
                 doc.Root.Add(new XAttribute("RFC", main.Rfc));
                 doc.Root.Add(new XAttribute("TipoEnvio", main.TipoEnvio));

@@ -21,9 +21,9 @@ namespace ExcelAddIn
         /// </summary>
         private void GenerateCatalogo()
         {
-            var CatalogoNamespace = Settings.Default.Namespace;
-            var Namespace = Settings.Default.CatalogoCuentasNamespace;
-            var NamespaceVs = Settings.Default.CatalogoCuentasXSD;
+            var XsiNamespace = Settings.Default.Namespace;
+            var CatalogoNamespace = Settings.Default.CatalogoCuentasNamespace;
+            var CatalogoXsd = Settings.Default.CatalogoCuentasXSD;
 
             var data = new CatalogoMain
             {
@@ -42,17 +42,17 @@ namespace ExcelAddIn
 
             IsValid = Validators.ValidateMetadata(metadata, Documents.Catalogo, sheet);
 
-            var ns = XNamespace.Get(Namespace);
-            var xsi = XNamespace.Get(CatalogoNamespace);
-            var xsiLocation = $"{Namespace} {NamespaceVs}";
+            var ns = XNamespace.Get(CatalogoNamespace);
+            var xsi = XNamespace.Get(XsiNamespace);
+            var xsiLocation = $"{CatalogoNamespace} {CatalogoXsd}";
 
             var archivo = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
                 new XElement(ns + "Catalogo",
-                    new XAttribute(XNamespace.Xmlns + "catalogocuentas", Namespace)));
+                    new XAttribute(XNamespace.Xmlns + "catalogocuentas", CatalogoNamespace)));
 
             // A1 holds the number of account rows to read, starting at row 14; when A1 is empty
             // exactly one row is read.
-            int catalog = sheet.Range["A1"].value != null ? Convert.ToInt32(sheet.Range["A1"].value.ToString()) : 1;
+            int rowCount = sheet.Range["A1"].value != null ? Convert.ToInt32(sheet.Range["A1"].value.ToString()) : 1;
 
             if (IsValid)
             {
@@ -69,7 +69,7 @@ namespace ExcelAddIn
                 var ctasSatList = new List<string>();
                 var line = 14;
 
-                for (var time = 1; time <= catalog; time++)
+                for (var time = 1; time <= rowCount; time++)
                 {
                     var ws = (Excel.Range) sheet.Range[Tools.GetRange(line, "G", "B")];
                     var rs = (Array) ws.Cells.Value;
@@ -81,7 +81,7 @@ namespace ExcelAddIn
 
                 line = 14;
 
-                for (var time = 1; time <= catalog; time++)
+                for (var time = 1; time <= rowCount; time++)
                 {
                     var ws = (Excel.Range) sheet.Range[Tools.GetRange(line, "G", "B")];
                     var rs = (Array) ws.Cells.Value;
@@ -113,7 +113,7 @@ namespace ExcelAddIn
 
             // Counts every descendant element, so with A1 = 5 the file is saved only if five Ctas
             // elements were added; a failed metadata check leaves zero elements and fails here.
-            IsValid = archivo.Root.Descendants().Count() == catalog;
+            IsValid = archivo.Root.Descendants().Count() == rowCount;
 
             if (IsValid)
             {

@@ -9,24 +9,24 @@ namespace ExcelAddIn
     public partial class ExcelAddinRibbon
     {
         /// <summary>
-        /// Collects the concepto of every entry line, then validates either the header (C8:C10,
-        /// G8:G10) or the line above the edited cell; IsValid keeps the result and IsLastRowPoliza
-        /// is cleared on every call.
+        /// Collects the NumUnIdenPol of every entry line, then validates either the header
+        /// (C8:C10, G8:G10) or the line above the edited cell; IsValid keeps the result and
+        /// IsLastRowPoliza is cleared on every call.
         /// </summary>
         private void PolizaCell(Microsoft.Office.Interop.Excel.Range Target, Dictionary<string, string> metadata, string cellAddress)
         {
-            // Fetch conceptos (rows 14+)
-            List<string> conceptos = new List<string>();
+            // Fetch polizas (rows 14+)
+            List<string> polizas = new List<string>();
             int row = 14;
             // A1 holds the entry line count; when empty, one line is read.
             int rowCount = sheet.Range["A1"].value != null ? Convert.ToInt32(sheet.Range["A1"].value.ToString()) : 1;
             for (int n = 1; n <= rowCount; n++)
             {
-                Microsoft.Office.Interop.Excel.Range concepto = sheet.Range[Comun.Tools.GetRange(row, "D", "B")];
-                Array conceptoData = (Array)concepto.Cells.Value;
-                // Empty concepto cells are stored as an empty string so the list keeps one item
-                // per line.
-                conceptos.Add(conceptoData.GetValue(1, 1)?.ToString() ?? string.Empty);
+                Microsoft.Office.Interop.Excel.Range range = sheet.Range[Comun.Tools.GetRange(row, "D", "B")];
+                Array values = (Array)range.Cells.Value;
+                // Empty NumUnIdenPol cells are stored as an empty string so the list keeps one
+                // item per line.
+                polizas.Add(values.GetValue(1, 1)?.ToString() ?? string.Empty);
                 row++;
             }
 
@@ -41,7 +41,7 @@ namespace ExcelAddIn
             if (cellAddress == "$C$8" || cellAddress == "$C$9" || cellAddress == "$C$10" || cellAddress == "$G$8" || cellAddress == "$G$9" || cellAddress == "$G$10")
                 IsValid = Validators.ValidateMetadata(metadata, Documents.Poliza, sheet);
             else if (cellAddress != "$A$1" && !IsLastRowPoliza) // Poliza cell update
-                IsValid = Validators.ValidatePoliza(cellData, cellToValidate, sheet, conceptos, false);
+                IsValid = Validators.ValidatePoliza(cellData, cellToValidate, sheet, polizas, false);
             // The flag is cleared even when no validation ran, so it holds for one call only.
             IsLastRowPoliza = false;
         }

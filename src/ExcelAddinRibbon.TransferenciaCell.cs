@@ -20,8 +20,8 @@ namespace ExcelAddIn
         private void TransferenciaCell(Range Target, Dictionary<string, string> metadata, string cellAddress)
         {
 
-            Range c8 = sheet.Range[Comun.Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "N", "B")];
-            Array arrC8 = (Array)c8.Cells.Value;
+            Range transferencia = sheet.Range[Comun.Tools.GetRange(Convert.ToInt32(cellAddress.Split('$').Last()) - 1, "N", "B")];
+            Array values = (Array)transferencia.Cells.Value;
 
             // Dictionary.Add throws if "G8" is already present, so metadata must arrive without
             // these keys; an empty cell is stored as "0".
@@ -29,7 +29,7 @@ namespace ExcelAddIn
             metadata.Add("G9", string.IsNullOrEmpty(Comun.Tools.GetValue("G9", sheet)) ? "0" : Comun.Tools.GetValue("G9", sheet));
             
             if (cellAddress != "$C$8" && cellAddress != "$C$9" && cellAddress != "$C$10" && cellAddress != "$G$8" && cellAddress != "$G$9" && cellAddress != "$G$10" && cellAddress != "$A$1" && IsLastRowTransferencia == false)
-                IsValid = Comun.Validators.ValidateTransferencia(arrC8, c8, sheet, Comun.Tools.IsOptional(arrC8, 13, sheet), 13);
+                IsValid = Comun.Validators.ValidateTransferencia(values, transferencia, sheet, Comun.Tools.IsOptional(values, 13, sheet), 13);
 
             // The last-row flag is cleared after every call, so it suppresses validation for one
             // change only.
