@@ -14,7 +14,7 @@ namespace ExcelAddIn
         private dynamic sheet;
         private string xltPath;
         private Documents ActiveDocument;
-        // Nothing sets these yet: while one is true, its sheet's next edit is not checked.
+        // Nothing sets these: while one is true, its sheet's next edit is not checked.
         private bool IsLastRow, IsLastRowBalanza, IsLastRowPoliza, IsLastRowTransaccion, IsLastRowCompraNacional,
             IsLastRowOtraCompraNacional, IsLastRowCompraExtranjera, IsLastRowCheque, IsLastRowTransferencia,
             IsLastRowOtroMetodoPago, IsLastRowAuxiliarCuentas, IsLastRowDetalleAuxiliarCuentas, IsLastRowAuxiliarFolios,
